@@ -142,7 +142,10 @@ namespace SolmeTix.CasAuth.iOS
 			// Because UIWebViewDelegate will handle NSURLErrorCancelled (-999)
 			// and this type of error does not stop the WebView from navigate
 			// so we can use this event to capture URL even with an error
-			_authenticator.OnPageLoading (new Uri (error.UserInfo ["NSErrorFailingURLStringKey"].ToString ()));
+			object failingUrl = error.UserInfo ["NSErrorFailingURLStringKey"];
+			if (failingUrl != null) {
+				_authenticator.OnPageLoading (new Uri (failingUrl.ToString ()));
+			}
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for iOS's Foundation, ObjCRuntime and CoreGraphics: a thread plays the main thread.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
+using System.Collections;
 using System.Threading;
 
 namespace Foundation
@@ -41,7 +41,7 @@ namespace Foundation
 
 	public class NSError
 	{
-		public Dictionary<string, object> UserInfo { get; } = new Dictionary<string, object> ();
+		public Hashtable UserInfo { get; } = new Hashtable ();
 	}
 
 	public class ExportAttribute : Attribute

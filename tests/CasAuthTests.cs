@@ -69,6 +69,7 @@ namespace SolmeTix.CasAuth.iOS.Tests
 			await Load ("myapp://signed-in?service=1");
 			await Load ("myapp://other?ticket=ST-0");
 			await Load ("myapp://signed-in/other?ticket=ST-0");
+			((CasWebPage) Page).LoadFailed (WebView, new NSError ());
 			Assert.False (auth.IsCompleted);
 			await Load ("myapp://signed-in?ticket=ST-1");
 
