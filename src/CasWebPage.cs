@@ -76,7 +76,7 @@ namespace SolmeTix.CasAuth.iOS
 
 			// Appearance applies to every bar button inside any CasNavigationController, and it is
 			// set again each time a page is built.
-			UIBarButtonItem.UIBarButtonItemAppearance barButtonItemNavBarTheme = UIBarButtonItem.AppearanceWhenContainedIn (new Type[] { typeof (CasNavigationController) });
+			UIBarButtonItem.UIBarButtonItemAppearance barButtonItemNavBarTheme = UIBarButtonItem.AppearanceWhenContainedIn (typeof (CasNavigationController));
 			UIStringAttributes attributes = new UIStringAttributes () { Font = UIFont.SystemFontOfSize (18), ForegroundColor = View.TintColor };
 
 			barButtonItemNavBarTheme.SetTitleTextAttributes (attributes, UIControlState.Normal);

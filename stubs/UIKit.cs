@@ -113,7 +113,7 @@ namespace UIKit
 	{
 		public UIBarButtonItem (UIBarButtonSystemItem systemItem, EventHandler handler) => Handler = handler;
 		public EventHandler Handler { get; }
-		public static UIBarButtonItemAppearance AppearanceWhenContainedIn (Type[] containers) => new UIBarButtonItemAppearance ();
+		public static UIBarButtonItemAppearance AppearanceWhenContainedIn (params Type[] containers) => new UIBarButtonItemAppearance ();
 
 		public class UIBarButtonItemAppearance
 		{
