@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using SolmeTix.CasAuth.Core;
 using Foundation;
 using UIKit;
-using static UIKit.UIControl;
 
 namespace SolmeTix.CasAuth.iOS
 {

@@ -137,7 +137,6 @@ namespace UIKit
 		public static UIFont SystemFontOfSize (float size) => new UIFont ();
 	}
 
-	public class UIControl { }
 	public enum UIControlState { Normal, Highlighted, Selected, Focused }
 	public enum UIBarButtonSystemItem { Cancel }
 }
