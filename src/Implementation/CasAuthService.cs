@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using SolmeTix.CasAuth.Core;
+using UIKit;
 
 namespace SolmeTix.CasAuth.iOS.Implementation
 {
@@ -19,8 +20,8 @@ namespace SolmeTix.CasAuth.iOS.Implementation
 			// window, faults the returned task.
 			Dispatcher.RunOnMainThread (() => {
 				try {
-					UIKit.UIWindow currentWindow = IOSWindowResolver.GetWindow (UIKit.UIApplication.SharedApplication);
-					UIKit.UIViewController root = currentWindow?.TopmostViewController ();
+					UIWindow currentWindow = IOSWindowResolver.GetWindow (UIApplication.SharedApplication);
+					UIViewController root = currentWindow?.TopmostViewController ();
 
 					if (root == null)
 						throw new InvalidOperationException ("Connect the SolmeTix UI scene before starting CAS authentication.");
